@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FarseerPhysics.Common;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Collision;
-using FarseerPhysics.DebugView;
 using FarseerPhysics.Dynamics.Joints;
 using Microsoft.Xna.Framework.GamerServices;
 

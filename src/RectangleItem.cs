@@ -7,7 +7,6 @@ using FarseerPhysics.Collision.Shapes;
 using Microsoft.Xna.Framework.GamerServices;
 
 using FarseerPhysics;
-using FarseerPhysics.DebugView;
 
 namespace CatapultAttack_Win
 {
