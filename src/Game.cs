@@ -64,9 +64,10 @@ namespace CatapultAttack_Win
           
             Components.Add(m_gamerServicesComponent);
 
-            // The counter is not added to Components, so it is never updated or drawn.
+            // The frame rate counter is drawn last, over every screen.
             FrameRateCounter l_frc = new FrameRateCounter(this);
             l_frc.DrawOrder = 101;
+            Components.Add(l_frc);
 
             // Activate the first screens.
             screenManager.AddScreen(new BackgroundScreen(), null);

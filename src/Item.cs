@@ -164,7 +164,7 @@ namespace CatapultAttack_Win
                     if (item.getTextureName().Contains("wood"))
                     {
                         Random rnd = new Random();
-                        switch (rnd.Next(2))
+                        switch (rnd.Next(3))
                         {
                             case 0:
                                 AudioData.Instance.PlayImpact(1);

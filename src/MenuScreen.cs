@@ -268,6 +268,7 @@ abstract class MenuScreen : GameScreen
         Color titleColor = new Color(192, 192, 192, (byte)(255 * TransitionAlpha));
         float titleScale = GraphUtils.GetFontScale(graphics);
         titlePosition.Y -= transitionOffset * 100;
+        spriteBatch.DrawString(font, menuTitle, titlePosition, titleColor, 0, titleOrigin, titleScale, SpriteEffects.None, 0);
         spriteBatch.End();
     }
 }

@@ -106,7 +106,7 @@ namespace CatapultAttack_Win
                                     new Vector3(center.X, center.Y, 1),
                                     new Vector3(0, -1, 0));
 
-            m_lowerBorder = m_vMax.X + viewportHeight/2;
+            m_lowerBorder = m_vMax.Y + viewportHeight/2;
         }
     }
 }
