@@ -47,7 +47,7 @@ namespace CatapultAttack_Win.Tests
         {
             Session s = new Session(new GameData.SaveGameData { levelsCompleted = 3, musicVolume = 30 }).Run(MainMenu);
 
-            foreach (string entry in new[] { "Play Game (255,255,0)", "Buy Game", "Choose Level", "Options", "Controls", "Scores", "Exit" })
+            foreach (string entry in new[] { "Main Menu (192,192,192)", "Play Game (255,255,0)", "Buy Game", "Choose Level", "Options", "Controls", "Scores", "Exit" })
                 Assert.Contains(entry, s.LastFrame);
             Assert.Equal(3, GameData.Instance.GetLevelsCompleted());
             Assert.Equal(30, GameData.Instance.GetMusicVolume());
