@@ -17,11 +17,11 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return false; }
         }
 
-        /// <summary>True (not paid for) unless a test sets it, like XNA's SimulateTrialMode.</summary>
+        /// <summary>True (not paid for); only the tests may set it otherwise.</summary>
         public static bool IsTrialMode
         {
             get { return isTrialMode; }
-            set { isTrialMode = value; }
+            internal set { isTrialMode = value; }
         }
 
         /// <summary>Completes at once; the callback, if any, is called before this returns.</summary>
