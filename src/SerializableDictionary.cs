@@ -54,29 +54,26 @@ namespace CatapultAttack_Win
         {
             foreach (CustomProperty property in Values)
             {
-                writer.WriteStartElement("Property");
-                writer.WriteAttributeString("Name", property.name);
-
+                string type = "string";
+                string value = property.value as string;
                 if (property.type == typeof(bool))
                 {
-                    writer.WriteAttributeString("Type", "bool");
-                    writer.WriteAttributeString("Description", property.description);
-                    writer.WriteString(XmlConvert.ToString((bool)property.value));
+                    type = "bool";
+                    value = XmlConvert.ToString((bool)property.value);
                 }
                 else if (property.type == typeof(Item))
                 {
-                    writer.WriteAttributeString("Type", "Item");
-                    writer.WriteAttributeString("Description", property.description);
+                    type = "Item";
                     Item item = property.value as Item;
-                    writer.WriteString(item != null ? item.Name : property.value as string);
-                }
-                else
-                {
-                    writer.WriteAttributeString("Type", "string");
-                    writer.WriteAttributeString("Description", property.description);
-                    writer.WriteString(property.value as string);
+                    if (item != null)
+                        value = item.Name;
                 }
 
+                writer.WriteStartElement("Property");
+                writer.WriteAttributeString("Name", property.name);
+                writer.WriteAttributeString("Type", type);
+                writer.WriteAttributeString("Description", property.description);
+                writer.WriteString(value);
                 writer.WriteEndElement();
             }
         }
