@@ -20,7 +20,7 @@ namespace CatapultAttack_Win.Tests
     /// </summary>
     public class RuleTests
     {
-        static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16), TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+        static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
 
         /// <summary>Loads a level as GameplayScreen does, from a file beside the program or from XML.</summary>
         static Level Load(string fileOrXml)

@@ -10,7 +10,6 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public enum AudioStopOptions
     {
-        AsAuthored,
         Immediate
     }
 
@@ -40,7 +39,7 @@ namespace Microsoft.Xna.Framework.Audio
             AudioCategory category;
             if (!categories.TryGetValue(name, out category))
             {
-                category = new AudioCategory(name);
+                category = new AudioCategory();
                 categories.Add(name, category);
             }
             return category;
@@ -53,13 +52,10 @@ namespace Microsoft.Xna.Framework.Audio
 
     public class AudioCategory
     {
-        internal AudioCategory(string name)
+        internal AudioCategory()
         {
-            Name = name;
             Volume = 1f;
         }
-
-        public string Name { get; private set; }
 
         /// <summary>The last volume given to SetVolume (1 before any).</summary>
         public float Volume { get; private set; }
@@ -109,7 +105,6 @@ namespace Microsoft.Xna.Framework.Audio
         public bool IsPlaying { get; private set; }
         public bool IsPaused { get; private set; }
         public bool IsStopped { get; private set; }
-        public bool IsDisposed { get; private set; }
 
         public void Play()
         {
@@ -145,7 +140,6 @@ namespace Microsoft.Xna.Framework.Audio
         public void Dispose()
         {
             Stop(AudioStopOptions.Immediate);
-            IsDisposed = true;
         }
     }
 }

@@ -6,7 +6,7 @@ using System;
 namespace Microsoft.Xna.Framework.Graphics
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public byte R;
         public byte G;
@@ -47,13 +47,5 @@ namespace Microsoft.Xna.Framework.Graphics
         public static Color White { get { return new Color(255, 255, 255, 255); } }
         public static Color Yellow { get { return new Color(255, 255, 0, 255); } }
         public static Color Aqua { get { return new Color(0, 255, 255, 255); } }
-
-        public static bool operator ==(Color a, Color b) { return a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A; }
-        public static bool operator !=(Color a, Color b) { return !(a == b); }
-
-        public bool Equals(Color other) { return this == other; }
-        public override bool Equals(object obj) { return obj is Color && this == (Color)obj; }
-        public override int GetHashCode() { return R | (G << 8) | (B << 16) | (A << 24); }
-        public override string ToString() { return "{R:" + R + " G:" + G + " B:" + B + " A:" + A + "}"; }
     }
 }

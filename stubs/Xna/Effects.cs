@@ -34,16 +34,6 @@ namespace Microsoft.Xna.Framework.Graphics
             passes.Add(new EffectPass());
         }
 
-        public int Count
-        {
-            get { return passes.Count; }
-        }
-
-        public EffectPass this[int index]
-        {
-            get { return passes[index]; }
-        }
-
         public IEnumerator<EffectPass> GetEnumerator()
         {
             return passes.GetEnumerator();
@@ -101,32 +91,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool VertexColorEnabled { get; set; }
     }
 
-    public enum VertexElementFormat
-    {
-        Vector2,
-        Vector3,
-        Color
-    }
-
-    public enum VertexElementUsage
-    {
-        Position,
-        Color,
-        TextureCoordinate
-    }
-
     public struct VertexElement
     {
-        public short Offset;
-        public VertexElementFormat VertexElementFormat;
-        public VertexElementUsage VertexElementUsage;
-
-        internal VertexElement(short offset, VertexElementFormat format, VertexElementUsage usage)
-        {
-            Offset = offset;
-            VertexElementFormat = format;
-            VertexElementUsage = usage;
-        }
     }
 
     public class VertexDeclaration
@@ -142,11 +108,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public Vector3 Position;
         public Vector2 TextureCoordinate;
 
-        public static readonly VertexElement[] VertexElements =
-        {
-            new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position),
-            new VertexElement(12, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate)
-        };
+        public static readonly VertexElement[] VertexElements = new VertexElement[2];
 
         public VertexPositionTexture(Vector3 position, Vector2 textureCoordinate)
         {
@@ -162,18 +124,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public Color Color;
         public Vector2 TextureCoordinate;
 
-        public static readonly VertexElement[] VertexElements =
-        {
-            new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position),
-            new VertexElement(12, VertexElementFormat.Color, VertexElementUsage.Color),
-            new VertexElement(16, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate)
-        };
-
-        public VertexPositionColorTexture(Vector3 position, Color color, Vector2 textureCoordinate)
-        {
-            Position = position;
-            Color = color;
-            TextureCoordinate = textureCoordinate;
-        }
+        public static readonly VertexElement[] VertexElements = new VertexElement[3];
     }
 }

@@ -23,16 +23,12 @@ namespace Microsoft.Xna.Framework
 
     public class GameTime
     {
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
-            TotalRealTime = totalRealTime;
-            ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
         }
 
-        public TimeSpan TotalRealTime { get; private set; }
-        public TimeSpan ElapsedRealTime { get; private set; }
         public TimeSpan TotalGameTime { get; private set; }
         public TimeSpan ElapsedGameTime { get; private set; }
     }
@@ -69,7 +65,6 @@ namespace Microsoft.Xna.Framework
 
         public Game Game { get; private set; }
         public bool Enabled { get; set; }
-        public int UpdateOrder { get; set; }
 
         public virtual void Initialize()
         {
@@ -275,7 +270,7 @@ namespace Microsoft.Xna.Framework
         {
             frameNumber++;
             TimeSpan total = TimeSpan.FromTicks(TargetElapsedTime.Ticks * frameNumber);
-            GameTime gameTime = new GameTime(total, TargetElapsedTime, total, TargetElapsedTime);
+            GameTime gameTime = new GameTime(total, TargetElapsedTime);
 
             GraphicsDevice.DrawnTexts.Clear();
 
@@ -333,10 +328,10 @@ namespace Microsoft.Xna.Framework
         {
         }
 
-        /// <summary>Updates the enabled components in UpdateOrder, keeping their order in Components for ties.</summary>
+        /// <summary>Updates the enabled components in their order in Components.</summary>
         protected virtual void Update(GameTime gameTime)
         {
-            List<GameComponent> updateable = Components.OfType<GameComponent>().Where(c => c.Enabled).OrderBy(c => c.UpdateOrder).ToList();
+            List<GameComponent> updateable = Components.OfType<GameComponent>().Where(c => c.Enabled).ToList();
             foreach (GameComponent component in updateable)
             {
                 component.Update(gameTime);

@@ -13,30 +13,11 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum MultiSampleType
     {
-        None,
-        NonMaskable,
-        TwoSamples,
-        ThreeSamples,
-        FourSamples,
-        FiveSamples,
-        SixSamples,
-        SevenSamples,
-        EightSamples,
-        NineSamples,
-        TenSamples,
-        ElevenSamples,
-        TwelveSamples,
-        ThirteenSamples,
-        FourteenSamples,
-        FifteenSamples,
-        SixteenSamples
+        FourSamples
     }
 
     public enum PrimitiveType
     {
-        PointList,
-        LineList,
-        LineStrip,
         TriangleList,
         TriangleStrip,
         TriangleFan
@@ -44,32 +25,19 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum CullMode
     {
-        None,
-        CullClockwiseFace,
-        CullCounterClockwiseFace
+        None
     }
 
     public enum Blend
     {
-        Zero,
-        One,
-        SourceColor,
-        InverseSourceColor,
         SourceAlpha,
-        InverseSourceAlpha,
-        DestinationAlpha,
-        InverseDestinationAlpha,
-        DestinationColor,
-        InverseDestinationColor
+        InverseSourceAlpha
     }
 
     public enum TextureAddressMode
     {
         Wrap,
-        Mirror,
-        Clamp,
-        Border,
-        MirrorOnce
+        Clamp
     }
 
     public class PresentationParameters
@@ -79,11 +47,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool IsFullScreen { get; set; }
         public MultiSampleType MultiSampleType { get; set; }
         public int MultiSampleQuality { get; set; }
-
-        internal PresentationParameters Clone()
-        {
-            return (PresentationParameters)MemberwiseClone();
-        }
     }
 
     [Serializable]
@@ -122,9 +85,6 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         internal RenderState()
         {
-            CullMode = CullMode.CullCounterClockwiseFace;
-            SourceBlend = Blend.One;
-            DestinationBlend = Blend.Zero;
         }
 
         public CullMode CullMode { get; set; }
@@ -195,16 +155,14 @@ namespace Microsoft.Xna.Framework.Graphics
             Reset(presentationParameters);
         }
 
-        public PresentationParameters PresentationParameters { get; private set; }
         public Viewport Viewport { get; set; }
         public RenderState RenderState { get; private set; }
         public SamplerStateCollection SamplerStates { get; private set; }
         public VertexDeclaration VertexDeclaration { get; set; }
 
-        /// <summary>Takes the new parameters; the viewport becomes the whole back buffer.</summary>
+        /// <summary>The viewport becomes the whole back buffer of the new parameters.</summary>
         internal void Reset(PresentationParameters presentationParameters)
         {
-            PresentationParameters = presentationParameters.Clone();
             Viewport viewport = new Viewport();
             viewport.Width = presentationParameters.BackBufferWidth;
             viewport.Height = presentationParameters.BackBufferHeight;
@@ -246,9 +204,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             switch (primitiveType)
             {
-                case PrimitiveType.PointList: return primitiveCount;
-                case PrimitiveType.LineList: return primitiveCount * 2;
-                case PrimitiveType.LineStrip: return primitiveCount + 1;
                 case PrimitiveType.TriangleList: return primitiveCount * 3;
                 default: return primitiveCount + 2;
             }

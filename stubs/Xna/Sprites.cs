@@ -7,9 +7,7 @@ namespace Microsoft.Xna.Framework.Graphics
     [Flags]
     public enum SpriteEffects
     {
-        None = 0,
-        FlipHorizontally = 1,
-        FlipVertically = 2
+        None = 0
     }
 
     public class Texture2D
