@@ -107,6 +107,7 @@ public sealed class AudioData
         }
 
         if(!m_soundSong.IsPlaying) {
+            m_soundSong.Dispose();
             m_soundSong = GetCue(i_name);
             m_soundSong.Play();
         }

@@ -106,10 +106,14 @@ namespace CatapultAttack_Win
             distJoint.BodyB = m_projectileItem.getBody();
 
             // The shot carries the template's reduced mass from Charge; scaling it up here gives
-            // it its in-flight weight.
-            projectile_body.Mass *= 4000.0f;
-            projectile_body.LinearDamping = 0.003f;
-            projectile_body.AngularDamping = 0.3f;
+            // it its in-flight weight. With no shot loaded (out of bullets) the rope holds the
+            // template itself, which keeps its own.
+            if (projectile_body != m_projectileItem.getBody())
+            {
+                projectile_body.Mass *= 4000.0f;
+                projectile_body.LinearDamping = 0.003f;
+                projectile_body.AngularDamping = 0.3f;
+            }
         }
 
         /// <summary>

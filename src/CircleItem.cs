@@ -71,7 +71,7 @@ namespace CatapultAttack_Win
                     string text = property.value as string;
                     ((RevoluteJoint)m_joint).MaxMotorTorque = float.MaxValue / 2;
                     ((RevoluteJoint)m_joint).MotorEnabled = true;
-                    ((RevoluteJoint)m_joint).MotorSpeed = Convert.ToSingle(text) * 0.1f;
+                    ((RevoluteJoint)m_joint).MotorSpeed = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.1f;
                 }
             }
         }

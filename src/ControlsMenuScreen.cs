@@ -21,9 +21,9 @@ namespace CatapultAttack_Win
         {
             base.LoadContent();
 
-            // A separate content manager, never unloaded, so the texture stays loaded after the
-            // screen closes.
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, @"Content\");
+            // The game's own content manager loads the texture once and keeps it for every
+            // opening of the screen.
+            ContentManager content = ScreenManager.Game.Content;
 
             m_controllerTexture = content.Load<Texture2D>(@"Textures\controller");
         }
@@ -48,7 +48,7 @@ namespace CatapultAttack_Win
             Vector2 position = new Vector2(0.0f, 3 * ScreenManager.GraphicsDevice.Viewport.Height / 4 - measure / 2);
 
             m_backgroundRect.Y = ScreenManager.GraphicsDevice.Viewport.Height / 4;
-            m_backgroundRect.Height = (int)position.Y - m_backgroundRect.Y + measure / 2;
+            m_backgroundRect.Height = (int)position.Y - m_backgroundRect.Y + measure;
 
             // update each menu entry's location in turn
             for (int i = 0; i < menuEntries.Count; i++)

@@ -237,16 +237,17 @@ namespace CatapultAttack_Win
 
         private void DoSaveGame(StorageDevice device)
         {
-            StorageContainer container = device.OpenContainer(storageName);
-            string filename = Path.Combine(container.Path, fileName);
+            using (StorageContainer container = device.OpenContainer(storageName))
+            {
+                string filename = Path.Combine(container.Path, fileName);
 
-            // FileMode.Create replaces any earlier save.
-            FileStream f = File.Open(filename, FileMode.Create);
-            XmlSerializer serial = new XmlSerializer(typeof(SaveGameData));
-            serial.Serialize(f, m_gameData);
-            f.Close();
-
-            container.Dispose();
+                // FileMode.Create replaces any earlier save.
+                using (FileStream f = File.Open(filename, FileMode.Create))
+                {
+                    XmlSerializer serial = new XmlSerializer(typeof(SaveGameData));
+                    serial.Serialize(f, m_gameData);
+                }
+            }
         }
 
         private void DoLoadGame(StorageDevice device)
@@ -256,10 +257,11 @@ namespace CatapultAttack_Win
             {
                 string filename = Path.Combine(container.Path, fileName);
 
-                FileStream f = File.Open(filename, FileMode.Open, FileAccess.Read);
-                XmlSerializer serial = new XmlSerializer(typeof(SaveGameData));
-                m_gameData = (SaveGameData)serial.Deserialize(f);
-                f.Close();
+                using (FileStream f = File.Open(filename, FileMode.Open, FileAccess.Read))
+                {
+                    XmlSerializer serial = new XmlSerializer(typeof(SaveGameData));
+                    m_gameData = (SaveGameData)serial.Deserialize(f);
+                }
 
                 // Short arrays would make the score getters throw, so such a file is treated as
                 // corrupt.

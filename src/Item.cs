@@ -117,7 +117,10 @@ namespace CatapultAttack_Win
                 
                 if ( m_enemy ) //delete item and create explosion
                 {               
-                    // The enemy is only flagged here; toBeRemoved reports the flag.
+                    // The enemy is only flagged here; toBeRemoved reports the flag. A flagged
+                    // enemy has already exploded.
+                    if ( m_to_be_removed )
+                        return true;
                     m_to_be_removed = true;
 
                     AnimationItem anim = new AnimationItem();
@@ -276,8 +279,9 @@ namespace CatapultAttack_Win
             {
                 // The value must be a boxed bool, or the cast throws.
                 m_enemy = (bool)property.value;
-                // Counted once for each item loaded with an Enemy property.
-                m_level.EnemiesLeft++;
+                // Counted once for each item loaded as an enemy.
+                if (m_enemy)
+                    m_level.EnemiesLeft++;
             }
 
             CustomProperties.TryGetValue("Texture", out property);
@@ -341,7 +345,7 @@ namespace CatapultAttack_Win
                 if (property != null)
                 {
                     string text = property.value as string;
-                    m_fixture.Friction = Convert.ToSingle(text) * 0.01f;
+                    m_fixture.Friction = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
                 }
                 else m_fixture.Friction = 0.5f;
 
@@ -350,7 +354,7 @@ namespace CatapultAttack_Win
                 if (property != null)
                 {
                     string text = property.value as string;
-                    m_fixture.Restitution = Convert.ToSingle(text) * 0.01f;
+                    m_fixture.Restitution = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
                 }
                 else m_fixture.Restitution = 0.2f;
             }
@@ -362,7 +366,7 @@ namespace CatapultAttack_Win
                 string text = property.value as string;
                 // Scales the mass that the fixture density produced rather than setting it. For
                 // example, "200" doubles the mass.
-                m_body.Mass *= Convert.ToSingle(text) * 0.01f;
+                m_body.Mass *= Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
             }
 
             //linear damping
@@ -371,7 +375,7 @@ namespace CatapultAttack_Win
             {
                 string text = property.value as string;
                 // Given as a percentage. The default is 0.3, the same as for angular damping.
-                m_body.LinearDamping = Convert.ToSingle(text) * 0.01f;
+                m_body.LinearDamping = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
             }
             else m_body.LinearDamping = 0.3f;
 
@@ -380,7 +384,7 @@ namespace CatapultAttack_Win
             if (property != null)
             {
                 string text = property.value as string;
-                m_body.AngularDamping = Convert.ToSingle(text) * 0.01f;
+                m_body.AngularDamping = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
             }
             else m_body.AngularDamping = 0.3f;
 

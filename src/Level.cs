@@ -68,7 +68,7 @@ namespace CatapultAttack_Win
             return m_WorldExt;
         }
 
-        protected string m_name;
+        protected string m_name = "";
 
         private TimeSpan m_elapsedFadingTime = TimeSpan.Zero;
         private TimeSpan m_elapsedScoreTime = TimeSpan.Zero;
@@ -108,8 +108,7 @@ namespace CatapultAttack_Win
         }
 
         /// <summary>
-        /// Bullets must parse as an integer or Convert throws. Without it, 50 bullets are given but
-        /// m_maxBullets stays 0, so GetScore sees a negative shot count.
+        /// Bullets must parse as an integer or Convert throws. Without it, 50 bullets are given.
         /// </summary>
         private void LoadCustomProperties()
         {
@@ -123,7 +122,8 @@ namespace CatapultAttack_Win
             }
             else
             {
-                m_catapult.m_bulletsLeft = 50;
+                m_maxBullets = 50;
+                m_catapult.m_bulletsLeft = m_maxBullets;
             }
 
             CustomProperties.TryGetValue( "Name", out custom_property );

@@ -135,15 +135,15 @@ namespace CatapultAttack_Win
 
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
                 Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
-                Vector2 textSize = font.MeasureString("Loading...");
-                // Centred for a scale of 1. For example, an 800×600 viewport and 100×20 text give
-                // (350, 290). The scale then grows the text right and down from this point.
+                float scale = GraphUtils.GetFontScale(ScreenManager.GraphicsDevice);
+                Vector2 textSize = font.MeasureString("Loading...") * scale;
+                // Centred at its scaled size. For example, an 800×600 viewport and 100×20 scaled
+                // text give (350, 290).
                 Vector2 textPosition = (viewportSize - textSize) / 2f;
 
                 Color color = new Color(255f, 255f, 255f, TransitionAlpha);
                 
                 spriteBatch.Begin();
-                float scale = GraphUtils.GetFontScale(ScreenManager.GraphicsDevice);
                 spriteBatch.DrawString(font, "Loading...", textPosition, color, 0f, new Vector2(0f, 0f), scale, SpriteEffects.None, 0f);
                 spriteBatch.End();
             }

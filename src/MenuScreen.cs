@@ -41,7 +41,7 @@ abstract class MenuScreen : GameScreen
     }
     public override void LoadContent() 
     {
-        ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content\\");
+        ContentManager content = ScreenManager.Game.Content;
         m_gradientTexture = content.Load<Texture2D>("Textures\\gradient");
 
         // Subclasses must add their entries, at least one of them enabled, before this runs. The

@@ -156,12 +156,21 @@ namespace CatapultAttack_Win
                 float aspect = (maxPoint.X - minPoint.X)/(maxPoint.Y - minPoint.Y);
 
                 float scale = GraphUtils.GetTileScale( m_level.GetGraphicsDevice() );
-                // Texture coordinates are scaled from the vertex positions, so adjacent tiled
-                // shapes line up. At 1024 pixels wide, scale is 0.0512.
+                // Tiled texture coordinates are scaled from the vertex positions, so adjacent tiled
+                // shapes line up. At 1024 pixels wide, scale is 0.0512. An untiled shape stretches
+                // the texture once over its bounding box.
                 for( int i = 0; i < p.Vertices.Count; ++i )
                 {
-                    m_vertices[i].TextureCoordinate.X = m_vertices[i].Position.X * scale;
-                    m_vertices[i].TextureCoordinate.Y = m_vertices[i].Position.Y * scale;
+                    if( m_tile )
+                    {
+                        m_vertices[i].TextureCoordinate.X = m_vertices[i].Position.X * scale;
+                        m_vertices[i].TextureCoordinate.Y = m_vertices[i].Position.Y * scale;
+                    }
+                    else
+                    {
+                        m_vertices[i].TextureCoordinate.X = (m_vertices[i].Position.X - minPoint.X) / (maxPoint.X - minPoint.X);
+                        m_vertices[i].TextureCoordinate.Y = (m_vertices[i].Position.Y - minPoint.Y) / (maxPoint.Y - minPoint.Y);
+                    }
                 }
             }
 

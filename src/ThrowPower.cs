@@ -69,7 +69,7 @@ namespace CatapultAttack_Win
             }
 
             m_vertices[1].Color = new Color(255, 255, 255, (i_power < 100) ? 0 : 255);
-            m_vertices[m_vertices.Length - 1].Color = new Color(25, 255, 255, (i_power < 100) ? 0 : 255);
+            m_vertices[m_vertices.Length - 1].Color = new Color(255, 255, 255, (i_power < 100) ? 0 : 255);
 
             // Switches to the color-and-texture vertex declaration. It is switched back and
             // blending is turned off once the fan is drawn.

@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using CatapultAttack_Win;
 using FarseerPhysics.Dynamics;
+using FarseerPhysics.Dynamics.Joints;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -64,6 +66,13 @@ namespace CatapultAttack_Win.Tests
             Assert.False(level.IsCompleted());
             Steps(level, 60);
             Assert.True(level.IsCompleted());
+
+            Level unnamed = Load(Items.Replace(Prop("Name", "string", "t") + Prop("Bullets", "string", "3"), ""));
+            unnamed.EnemiesLeft = 0;
+            Session.Field<Catapult>(unnamed, "m_catapult").m_bulletsLeft = 49;
+            Assert.Equal(600, unnamed.GetScore());
+            Session.Field<SpriteBatch>(unnamed, "m_spriteBatch").Begin();
+            unnamed.drawLevelName();
         }
 
         [Fact]
@@ -97,6 +106,23 @@ namespace CatapultAttack_Win.Tests
             catapult.HoldRope();
             catapult.ReleaseRope();
             Assert.Equal(Catapult.eCatapultState.NOT_STRAINED, state());
+
+            // The last shot leaves the rope on the hidden template; throwing again moves it but keeps its mass.
+            catapult.m_bulletsLeft = 1;
+            catapult.PullRope();
+            run(200);
+            catapult.HoldRope();
+            catapult.ReleaseRope();
+            run(60);
+            Body template = level.getItemByName("projectile").getBody();
+            float mass = template.Mass;
+            catapult.PullRope();
+            run(200);
+            catapult.HoldRope();
+            catapult.ReleaseRope();
+            run(60);
+            Assert.Equal(-1, catapult.m_bulletsLeft);
+            Assert.Equal(mass, template.Mass);
         }
 
         static string Item(string type, string name, int x, int y, string props, string shape)
@@ -123,10 +149,16 @@ namespace CatapultAttack_Win.Tests
             + Item("CircleItem", "bbox_max", 1000, 500, Prop("Type", "string", "bbox"), "<Radius>1</Radius>")
             + Box("plain", 0, 0, "")
             + Box("tuned", 100, 0, Prop("Friction", "string", "80") + Prop("Restitution", "string", "50") + Prop("Mass", "string", "200")
-                + Prop("LinearDamping", "string", "10") + Prop("AngularDamping", "string", "20") + Prop("Target", "Item", "plain"))
+                + Prop("LinearDamping", "string", "12.5") + Prop("AngularDamping", "string", "20") + Prop("Target", "Item", "plain"))
             + Box("ground", 200, 0, Prop("Type", "string", "static"))
             + Box("lift", 300, 0, Prop("Type", "string", "kinematic"))
             + Box("enemy", 400, 0, Prop("Enemy", "bool", "true"))
+            + Box("friend", 450, 0, Prop("Enemy", "bool", "false"))
+            + Item("CircleItem", "axle", 100, 0, Prop("Type", "string", "revolute joint") + Prop("BodyA", "string", "ground") + Prop("BodyB", "string", "tuned")
+                + Prop("Motor", "string", "2.5"), "<Radius>5</Radius>")
+            + Item("PathItem", "slope", 0, 0, Prop("Type", "string", "static") + Prop("Tile", "bool", "false"),
+                "<WorldPoints><Vector2><X>800</X><Y>100</Y></Vector2><Vector2><X>900</X><Y>100</Y></Vector2><Vector2><X>900</X><Y>200</Y></Vector2>"
+                + "<Vector2><X>800</X><Y>100</Y></Vector2></WorldPoints>")
             + Box("ghost", 500, 0, Prop("Collision", "bool", "false"))
             + Box("ghost_enemy", 600, 0, Prop("Enemy", "bool", "true") + Prop("Collision", "bool", "false"))
             + Box("bullet", 700, 0, Prop("CollisionBullet", "bool", "false"))
@@ -139,7 +171,18 @@ namespace CatapultAttack_Win.Tests
         [Fact]
         public void Item_CustomPropertiesApplyAtLoad()
         {
-            Level level = Load(Items);
+            // Level data writes fractions with a dot, whatever the machine's culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Level level;
+            try
+            {
+                level = Load(Items);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
             Func<string, Item> item = name => level.getItemByName(name);
             Func<string, Fixture> fixture = name => item(name).getFixture();
 
@@ -149,7 +192,8 @@ namespace CatapultAttack_Win.Tests
             Assert.Equal(CollisionCategory.Cat1, fixture("plain").CollisionCategories);
             Assert.Equal(0.8f, fixture("tuned").Friction, 5);
             Assert.Equal(0.5f, fixture("tuned").Restitution, 5);
-            Assert.Equal(0.1f, item("tuned").getBody().LinearDamping, 5);
+            Assert.Equal(0.125f, item("tuned").getBody().LinearDamping, 5);
+            Assert.Equal(0.25f, ((RevoluteJoint)item("axle").getJoint()).MotorSpeed, 5);
             Assert.Equal(0.2f, item("tuned").getBody().AngularDamping, 5);
             Assert.Equal(2 * item("enemy").getBody().Mass, item("tuned").getBody().Mass, 4);
             Assert.Same(item("plain"), item("tuned").CustomProperties["Target"].value);
@@ -169,6 +213,10 @@ namespace CatapultAttack_Win.Tests
             Assert.True(item("child").isChild());
             Assert.Same(item("plain").getBody(), item("child").getBody());
             Assert.Equal(2, item("plain").getBody().FixtureList.Count);
+
+            // An untiled shape stretches its texture once over its box, wherever it stands.
+            Vector2[] uv = Session.Field<VertexPositionTexture[]>(item("slope"), "m_vertices").Select(v => v.TextureCoordinate).ToArray();
+            Assert.Equal(new[] { 0f, 1f, 0f, 1f }, new[] { uv.Min(t => t.X), uv.Max(t => t.X), uv.Min(t => t.Y), uv.Max(t => t.Y) });
         }
 
         [Fact]
