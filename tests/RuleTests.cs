@@ -108,19 +108,12 @@ namespace CatapultAttack_Win.Tests
             Assert.Equal(Catapult.eCatapultState.NOT_STRAINED, state());
 
             // The last shot leaves the rope on the hidden template; throwing again moves it but keeps its mass.
+            Action throwOnce = () => { catapult.PullRope(); run(200); catapult.HoldRope(); catapult.ReleaseRope(); run(60); };
             catapult.m_bulletsLeft = 1;
-            catapult.PullRope();
-            run(200);
-            catapult.HoldRope();
-            catapult.ReleaseRope();
-            run(60);
+            throwOnce();
             Body template = level.getItemByName("projectile").getBody();
             float mass = template.Mass;
-            catapult.PullRope();
-            run(200);
-            catapult.HoldRope();
-            catapult.ReleaseRope();
-            run(60);
+            throwOnce();
             Assert.Equal(-1, catapult.m_bulletsLeft);
             Assert.Equal(mass, template.Mass);
         }
