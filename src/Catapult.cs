@@ -149,8 +149,8 @@ namespace CatapultAttack_Win
 
             distJoint.BodyB = item.getBody();
             {
-                int btn_index = m_layer.Items.IndexOf(m_projectileItem);
-                m_layer.Items.Insert(btn_index, item);
+                int projectile_index = m_layer.Items.IndexOf(m_projectileItem);
+                m_layer.Items.Insert(projectile_index, item);
 
                 m_projectileItem.Visible = false;
                 m_projectileItem.getBody().IgnoreGravity = true;

@@ -216,11 +216,11 @@ namespace CatapultAttack_Win
         {
             foreach( Layer l in Layers )
             {
-                foreach( Item argh in l.Items )
+                foreach( Item item in l.Items )
                 {
-                    if( argh == i_item )
+                    if( item == i_item )
                     {
-                        if( !argh.isChild() )
+                        if( !item.isChild() )
                         {
                             i_item.destroyPhysics();
                         }
@@ -466,13 +466,13 @@ namespace CatapultAttack_Win
                                 new Vector2(0,0), font_scale, SpriteEffects.None, 0 );
 
             // The bullet count goes to -1 when shots run out, so it is shown as 0.
-            string testString = m_catapult.m_bulletsLeft >= 0 ? Convert.ToString( m_catapult.m_bulletsLeft ) : "0";
-            Vector2 textSize = m_numberFont.MeasureString( testString ) * number_scale;
+            string bulletsText = m_catapult.m_bulletsLeft >= 0 ? Convert.ToString( m_catapult.m_bulletsLeft ) : "0";
+            Vector2 textSize = m_numberFont.MeasureString( bulletsText ) * number_scale;
 
             Vector2 textPos = new Vector2( pos.X + (m_gui_projectile_texture.Width+50) * font_scale, pos.Y + (font_scale * m_gui_projectile_texture.Height - textSize.Y)*0.5f );
-            m_spriteBatch.DrawString( m_numberFont, testString, textPos, Color.Black, 0, new Vector2( 0, 0 ), number_scale, SpriteEffects.None, 0 );
+            m_spriteBatch.DrawString( m_numberFont, bulletsText, textPos, Color.Black, 0, new Vector2( 0, 0 ), number_scale, SpriteEffects.None, 0 );
             // Black text drawn again one pixel offset in white gives a drop shadow.
-            m_spriteBatch.DrawString( m_numberFont, testString, textPos + new Vector2(1,1), Color.White, 0, new Vector2( 0, 0 ), number_scale, SpriteEffects.None, 0 );
+            m_spriteBatch.DrawString( m_numberFont, bulletsText, textPos + new Vector2(1,1), Color.White, 0, new Vector2( 0, 0 ), number_scale, SpriteEffects.None, 0 );
         }
 
         public void drawLevelName()
@@ -485,13 +485,13 @@ namespace CatapultAttack_Win
 
                 Vector2 stringSize = m_font.MeasureString( levelName );
                 stringSize *= font_scale;
-                Vector2 scorePosition = new Vector2( m_graphicsDevice.Viewport.Width / 2 - stringSize.X / 2, (m_graphicsDevice.Viewport.Height / 2 - stringSize.Y / 2)  );
+                Vector2 namePosition = new Vector2( m_graphicsDevice.Viewport.Width / 2 - stringSize.X / 2, (m_graphicsDevice.Viewport.Height / 2 - stringSize.Y / 2)  );
 
                 Color fontColor = Color.Black;
                 Color drawColor = Color.Yellow;
 
-                m_spriteBatch.DrawString( m_font, levelName, scorePosition, fontColor, 0, new Vector2( 0, 0 ), font_scale, SpriteEffects.None, 0 );
-                m_spriteBatch.DrawString( m_font, levelName, scorePosition + new Vector2(1,1), drawColor, 0, new Vector2( 0, 0 ), font_scale, SpriteEffects.None, 0 );
+                m_spriteBatch.DrawString( m_font, levelName, namePosition, fontColor, 0, new Vector2( 0, 0 ), font_scale, SpriteEffects.None, 0 );
+                m_spriteBatch.DrawString( m_font, levelName, namePosition + new Vector2(1,1), drawColor, 0, new Vector2( 0, 0 ), font_scale, SpriteEffects.None, 0 );
             }
         }
 

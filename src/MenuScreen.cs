@@ -156,7 +156,7 @@ abstract class MenuScreen : GameScreen
 
         // each X value is generated per entry    
         int maxX = int.MinValue;
-        int miaxX = int.MaxValue;
+        int minX = int.MaxValue;
         int moveMenu = 0;
         int moveSide = 0;
         // Column layout. More than 18 entries before the last gives three columns starting at
@@ -207,8 +207,8 @@ abstract class MenuScreen : GameScreen
             temp.X -= menuEntry.GetWidth(this) / 2;
             if(temp.X + menuEntry.GetWidth(this) > maxX)
                 maxX = (int)temp.X + menuEntry.GetWidth(this);
-            if(temp.X < miaxX)
-                miaxX = (int)temp.X;
+            if(temp.X < minX)
+                minX = (int)temp.X;
 
             // The bounds are taken before this offset, so the background does not slide.
             // Transition-on slides entries in from up to 256 pixels to the left; transition-off
@@ -224,7 +224,7 @@ abstract class MenuScreen : GameScreen
             count++;
         }
         //Final Corrections for background rect
-        m_backgroundRect.X = miaxX;
+        m_backgroundRect.X = minX;
         // The background spans from the leftmost entry edge to the rightmost. Inflate then widens
         // each side by a twentieth of the viewport.
         m_backgroundRect.Width = maxX - m_backgroundRect.X;

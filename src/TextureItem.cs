@@ -100,10 +100,10 @@ namespace CatapultAttack_Win
 
             // Only the part from the last backslash on is kept, and Substring keeps that
             // backslash, so "a\b\cloud1" becomes "Textures\cloud1".
-            int i = asset_name.LastIndexOf(@"\");
-            if (i >= 0)
+            int slash = asset_name.LastIndexOf(@"\");
+            if (slash >= 0)
             {
-                asset_name = asset_name.Substring(i);
+                asset_name = asset_name.Substring(slash);
                 asset_name = @"Textures" + asset_name;
             }
             else
@@ -154,15 +154,15 @@ namespace CatapultAttack_Win
 
 
             // Re-evaluate the vertices position data, and set the texture cooridates with each such position.
-            for (int i2 = 0; i2 < polygonShape.Vertices.Count; i2++)
+            for (int i = 0; i < polygonShape.Vertices.Count; i++)
             {
                 // Each coordinate is the vertex's share of the box. With box x from -2 to 2, a
                 // vertex at x = 1 gets u = 0.75.
-                m_vertices[i2].TextureCoordinate.X = (m_vertices[i2].Position.X - bbox_min.X) / (bbox_max.X - bbox_min.X);
-                m_vertices[i2].TextureCoordinate.Y = (m_vertices[i2].Position.Y - bbox_min.Y) / (bbox_max.Y - bbox_min.Y);
+                m_vertices[i].TextureCoordinate.X = (m_vertices[i].Position.X - bbox_min.X) / (bbox_max.X - bbox_min.X);
+                m_vertices[i].TextureCoordinate.Y = (m_vertices[i].Position.Y - bbox_min.Y) / (bbox_max.Y - bbox_min.Y);
                 // Flipping mirrors the coordinate, so 0.75 becomes 0.25.
-                if (FlipHorizontally) m_vertices[i2].TextureCoordinate.X = 1.0f - m_vertices[i2].TextureCoordinate.X;
-                if (FlipVertically) m_vertices[i2].TextureCoordinate.Y = 1.0f - m_vertices[i2].TextureCoordinate.Y;
+                if (FlipHorizontally) m_vertices[i].TextureCoordinate.X = 1.0f - m_vertices[i].TextureCoordinate.X;
+                if (FlipVertically) m_vertices[i].TextureCoordinate.Y = 1.0f - m_vertices[i].TextureCoordinate.Y;
 
             }
         }
