@@ -153,9 +153,8 @@ namespace CatapultAttack_Win
                     }
                     else
                     {
-                        // 27 is the level count. The guard keeps the completed counter from going
-                        // past it.
-                        if (GameData.Instance.GetLevelsCompleted() < 27)
+                        // The guard keeps the completed counter from going past the level count.
+                        if (GameData.Instance.GetLevelsCompleted() < GameData.MAX_LEVELS)
                         {
                             // The slot index is the completed count before the increment, matching
                             // the 0-based slots used for custom levels.
@@ -164,8 +163,8 @@ namespace CatapultAttack_Win
                         }
 
                         // Reached right after the final level is won, and also whenever the
-                        // counter is already at 27.
-                        if (GameData.Instance.GetLevelsCompleted() == 27)
+                        // counter is already at the level count.
+                        if (GameData.Instance.GetLevelsCompleted() == GameData.MAX_LEVELS)
                         {
                             Cue cue = AudioData.Instance.GetCue("fanfare");
                             cue.Play();

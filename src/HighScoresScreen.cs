@@ -14,11 +14,11 @@ class HighScoresScreen : MenuScreen
     {
         MenuEntry back = new MenuEntry("Back");
         back.Selected += OnCancel;
-        // All 27 levels once the game is passed; otherwise the completed levels plus the next one.
+        // All levels once the game is passed; otherwise the completed levels plus the next one.
         int levels;
         // load game progress
         if(GameData.Instance.IsGamePassed())
-            levels = 27;
+            levels = GameData.MAX_LEVELS;
         else
             levels = GameData.Instance.GetLevelsCompleted() + 1;
         for(int i = 0; i < levels; i++)

@@ -21,7 +21,7 @@ class LevelsMenuScreen : MenuScreen
     {
         // load game progress
         if(GameData.Instance.IsGamePassed())
-            levelsMenuEntry = new MenuEntry[27];
+            levelsMenuEntry = new MenuEntry[GameData.MAX_LEVELS];
         else
             levelsMenuEntry = new MenuEntry[GameData.Instance.GetLevelsCompleted() + 1];
 
