@@ -93,7 +93,7 @@ namespace CatapultAttack_Win
             {
                 // The fixture is created only to find its world centre for the level bounds. Its
                 // body is then removed and the marker is hidden.
-                m_fixture = FixtureFactory.CreateCircle(m_level.GetWorldExt(), Radius, 0.1f, Position, m_body);
+                m_fixture = FixtureFactory.CreateCircle(m_level.GetWorldExt(), Radius, WorldExt.m_density, Position, m_body);
 
                 CircleShape shape = m_fixture.Shape as CircleShape;
 
@@ -109,7 +109,7 @@ namespace CatapultAttack_Win
             }
             else
             {
-                m_fixture = FixtureFactory.CreateCircle(m_level.GetWorldExt(), Radius, 0.1f, Position, m_body);
+                m_fixture = FixtureFactory.CreateCircle(m_level.GetWorldExt(), Radius, WorldExt.m_density, Position, m_body);
                 m_body = m_fixture.Body;
 
                 m_fixture.UserData = this;

@@ -347,7 +347,7 @@ namespace CatapultAttack_Win
                     string text = property.value as string;
                     m_fixture.Friction = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
                 }
-                else m_fixture.Friction = 0.5f;
+                else m_fixture.Friction = WorldExt.m_friction;
 
                 //restitution
                 CustomProperties.TryGetValue("Restitution", out property);
@@ -356,7 +356,7 @@ namespace CatapultAttack_Win
                     string text = property.value as string;
                     m_fixture.Restitution = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
                 }
-                else m_fixture.Restitution = 0.2f;
+                else m_fixture.Restitution = WorldExt.m_restitution;
             }
 
             //mass
@@ -377,7 +377,7 @@ namespace CatapultAttack_Win
                 // Given as a percentage. The default is 0.3, the same as for angular damping.
                 m_body.LinearDamping = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
             }
-            else m_body.LinearDamping = 0.3f;
+            else m_body.LinearDamping = WorldExt.m_linear_damping;
 
             //angular damping
             CustomProperties.TryGetValue("AngularDamping", out property);
@@ -386,7 +386,7 @@ namespace CatapultAttack_Win
                 string text = property.value as string;
                 m_body.AngularDamping = Convert.ToSingle(text, System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
             }
-            else m_body.AngularDamping = 0.3f;
+            else m_body.AngularDamping = WorldExt.m_angular_damping;
 
             //bullet item
             CustomProperties.TryGetValue("CollisionBullet", out property);

@@ -132,7 +132,7 @@ namespace CatapultAttack_Win
                     vertices.Add( WorldPoints[i] );
                 }
 
-                m_fixture = FixtureFactory.CreatePolygon( m_level.GetWorldExt(), vertices, 0.1f, m_body );
+                m_fixture = FixtureFactory.CreatePolygon( m_level.GetWorldExt(), vertices, WorldExt.m_density, m_body );
                 // The fixture's body is read back, so m_body holds the body the polygon was
                 // attached to.
                 m_body = m_fixture.Body;

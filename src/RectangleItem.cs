@@ -67,7 +67,7 @@ namespace CatapultAttack_Win
                     m_level.GetWorldExt(),
                     Width,
                     Height,
-                    0.1f,
+                    WorldExt.m_density,
                     l_pos = new Vector2(Position.X + Width * 0.5f, Position.Y + Height * 0.5f),
                     m_body);
 
