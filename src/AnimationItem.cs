@@ -36,7 +36,6 @@ public class AnimationItem : Item
 
         Vector2 pMin, pMax;
         getBBox(out pMin, out pMax);
-        float pFrame = (pMax.X - pMin.X) / (pMax.Y - pMin.Y);
         for(int i = 0; i < m_vertices.Length; i++)
         {
             // Maps each vertex's 0..1 position in the box into the current cell. Example: with 4

@@ -29,8 +29,7 @@ namespace CatapultAttack_Win
         /// </summary>
         public CustomProperty clone()
         {
-            CustomProperty l_c = new CustomProperty(name, value, type, description);
-            return l_c;
+            return new CustomProperty(name, value, type, description);
         }
     }
 }

@@ -28,9 +28,9 @@ namespace CatapultAttack_Win
         /// </summary>
         public Game()
         {
-            // 1000 / 60 is integer division, so each step is 16 ms, about 62.5 updates per second.
             Content.RootDirectory = "Content";
             // Target 60FPS.
+            // 1000 / 60 is integer division, so each step is 16 ms, about 62.5 updates per second.
             TargetElapsedTime = new TimeSpan(0, 0, 0, 0, 1000 / 60);
             IsFixedTimeStep = true;
             IsMouseVisible = true;

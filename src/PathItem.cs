@@ -151,10 +151,6 @@ namespace CatapultAttack_Win
 
                 Vector2 minPoint,maxPoint;
                 getBBox( out minPoint, out maxPoint );
-                // aspect is not used below; the division gives infinity or NaN when the box has
-                // zero height.
-                float aspect = (maxPoint.X - minPoint.X)/(maxPoint.Y - minPoint.Y);
-
                 float scale = GraphUtils.GetTileScale( m_level.GetGraphicsDevice() );
                 // Tiled texture coordinates are scaled from the vertex positions, so adjacent tiled
                 // shapes line up. At 1024 pixels wide, scale is 0.0512. An untiled shape stretches

@@ -60,7 +60,6 @@ namespace CatapultAttack_Win
         {
             preLoadCustomProperties();
 
-            Vector2 l_pos;
             // The fixture is centred on the rectangle, e.g. Position (10,20) with size 4x2 gives a
             // body at (12,21).
             m_fixture = FixtureFactory.CreateRectangle(
@@ -68,7 +67,7 @@ namespace CatapultAttack_Win
                     Width,
                     Height,
                     WorldExt.m_density,
-                    l_pos = new Vector2(Position.X + Width * 0.5f, Position.Y + Height * 0.5f),
+                    new Vector2(Position.X + Width * 0.5f, Position.Y + Height * 0.5f),
                     m_body);
 
             m_body = m_fixture.Body;
